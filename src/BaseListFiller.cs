@@ -81,10 +81,10 @@ public abstract class BaseListFiller<T> : MonoBehaviour, IListFiller where T : M
         // Deliberately shadows the field so a subclass can return a different prefab per index.
         var prefab = GetItemPrefab(index);
         var item = pool.TryGetC<T>(prefab, parent, false);
-        item.transform.localScale = prefab.transform.localScale;
 
         if (item != null)
         {
+            item.transform.localScale = prefab.transform.localScale;
             item.Index = index;
             OnItemSpawned(item);
         }
