@@ -34,14 +34,14 @@ public abstract class BaseListItem<T> : MonoBehaviour, IListItem
         
         // Listeners are attached only while enabled, so OnEnable and OnDisable handle the rest
         // without double subscription.
-        if (this.config != null && enabled)
+        if (this.config != null && isActiveAndEnabled)
         {
             RemoveListeners();
         }
 
         this.config = config;
         
-        if (this.config != null && enabled)
+        if (this.config != null && isActiveAndEnabled)
         {
             AddListeners();
         }
