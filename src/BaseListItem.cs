@@ -32,8 +32,8 @@ public abstract class BaseListItem<T> : MonoBehaviour, IListItem
             return;
         }
         
-        // Listeners are attached only while enabled, so OnEnable and OnDisable handle the rest
-        // without double subscription.
+        // Listeners are attached only while active and enabled, so OnEnable and OnDisable handle
+        // the rest without double subscription.
         if (this.config != null && isActiveAndEnabled)
         {
             RemoveListeners();
