@@ -88,6 +88,11 @@ public class FlowListScroll : ScrollRect
         for (var i = 0; i < count; i++)
         {
             var item = filler.SpawnBaseItem(i, content);
+            if (item == null)
+            {
+                continue;
+            }
+
             filler.FillBaseItem(i, item);
             item.SigDirty += OnItemDirty;
             items.Add(item);

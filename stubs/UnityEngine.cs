@@ -214,7 +214,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
-    // Empty: only so that the namespace exists.
     public static class Assert
     {
     }

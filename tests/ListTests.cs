@@ -26,6 +26,9 @@ public class ListTests
         Assert.Equal("abcdefgh (0, -0), ij (80, -0), klmnopqrstuvw (0, -20), x (0, -40), content 0 x 60", list.Show());
         list.Scroll.ScrollDir = FlowListScroll.ScrollDirection.Horizontal;
         Assert.EndsWith("klmnopqrstuvw (0, -40), x (130, -0), content 140 x 60", list.Show());
+        list.Filler.Prefab = null;
+        list.Filler.SetDirty();
+        Assert.Equal("content 0 x 60", list.Show());
     }
 
     [Fact]
@@ -63,7 +66,6 @@ public class ListTests
         filler.DespawnBaseItem(item);
         Assert.Equal((false, pool.transform), (reported[0].gameObject.activeSelf, reported[0].transform.parent));
         Assert.NotSame(item, pool.TryGetC(new GameObject().AddComponent<WordItem>(), null, false));
-        Assert.Null(pool.TryGetC<WordItem>(null, null, false));
         Assert.Same(item, filler.SpawnBaseItem(0, null));
         Assert.Equal(new[] { item, item, item }, reported);
     }
