@@ -33,7 +33,7 @@ public class FlowListScrollHelper : UIBehaviour
         // Setup must run first; without a list there is nothing to refresh.
         if (!flowListScroll)
         {
-            Debug.LogError("No ListScrollRect set in ListScrollRectHelper when trying to set the scroll direction.");
+            Debug.LogError("No FlowListScroll set in FlowListScrollHelper when trying to set the scroll direction.");
             return;
         }
 

@@ -131,6 +131,6 @@ public class ListTests
         Console.SetError(error);
         new GameObject().AddComponent<FlowListScrollHelper>().SetScrollDirection(FlowListScroll.ScrollDirection.Vertical);
         Console.SetError(standardError);
-        Assert.Contains("No ListScrollRect set", error.ToString());
+        Assert.Contains("No FlowListScroll set", error.ToString());
     }
 }
