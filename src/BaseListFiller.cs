@@ -136,8 +136,7 @@ public abstract class BaseListFiller<T> : MonoBehaviour, IListFiller where T : M
         }
 
         // Delegates compare by target and method, so adding an equal delegate again is ignored.
-        var found = filterFuncs.Contains(filter);
-        if (enable && found)
+        if (enable && filterFuncs.Contains(filter))
         {
             return;
         }
